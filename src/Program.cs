@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+
+namespace JSTrace
+{
+    class Program
+    {
+        static void Main(string[] args)
+        {
+            Run(args[0]);
+        }
+
+        private static void Run(string file)
+        {
+            string text = "";
+            try
+            {
+                using (StreamReader sr = new StreamReader(file))
+                {
+                    while (sr.Peek() >= 0)
+                    {
+                        string line = sr.ReadLine();
+                        // Only lines whose trimmed text starts with "function" get a log line.
+                        if (line.Trim().StartsWith("function"))
+                        {
+                            // The marker is checked on the raw line because the next step removes
+                            // it from the logged text.
+                            bool ignore = line.Contains("/*ignore parms*/");
+                            text += line + Environment.NewLine;
+                            string method = line.Trim().Replace("function ", "").Replace("{", "").Replace("/*ignore parms*/", "");
+                            string methodName = method.Substring(0, method.IndexOf("("));
+                            // With "function add(a, b) {", method is "add(a, b) ", methodName is
+                            // "add", and parmsAll is " a, b ".
+                            string parmsAll = method.Replace(methodName, "").Replace(")", "").Replace("(", "");
+                            string[] parms = parmsAll.Trim().Split(',');
+                            text += "    console.log('" + method + "'";
+                            string finalTextReturn = "";
+                            if (!ignore)
+                            {
+                                foreach (string p in parms)
+                                {
+                                    // An empty parameter list splits into one empty string, which
+                                    // must not become a "+  +" term.
+                                    if (!p.Equals(""))
+                                    {
+                                        finalTextReturn += " + " + p + " +  ' - '";
+                                    }
+                                }
+                                finalTextReturn += ");";
+                            }
+                            else
+                            {
+                                finalTextReturn += ");";
+                            }
+                            // Strips the separator after the last argument, so "add(a, b)" ends as
+                            // " + a +  ' - ' + b );" rather than with a dangling dash.
+                            text += finalTextReturn.Replace("+  ' - ')", ")") + Environment.NewLine;
+                        }
+                        else
+                        {
+                            text += line + Environment.NewLine;
+                        }
+                    }
+                    // Every ".js" in the path is replaced, not only the extension.
+                    File.WriteAllText(file.Replace(".js", ".trace.js"), text);
+                }
+            }
+            catch (System.Exception e)
+            {
+                Console.WriteLine("The file could not be read:");
+                Console.WriteLine(e.Message);
+            }
+        }
+    }
+}
