@@ -30,8 +30,8 @@ namespace JSTrace
                             string method = line.Trim().Replace("function ", "").Replace("{", "").Replace("/*ignore parms*/", "");
                             string methodName = method.Substring(0, method.IndexOf("("));
                             // With "function add(a, b) {", method is "add(a, b) ", methodName is
-                            // "add", and parmsAll is " a, b ".
-                            string parmsAll = method.Replace(methodName, "").Replace(")", "").Replace("(", "");
+                            // "add", and parmsAll is "a, b ": only the leading name is cut off.
+                            string parmsAll = method.Substring(methodName.Length).Replace(")", "").Replace("(", "");
                             string[] parms = parmsAll.Trim().Split(',');
                             text += "    console.log('" + method + "'";
                             string finalTextReturn = "";
