@@ -61,8 +61,7 @@ namespace JSTrace
                             text += line + Environment.NewLine;
                         }
                     }
-                    // Every ".js" in the path is replaced, not only the extension.
-                    File.WriteAllText(file.Replace(".js", ".trace.js"), text);
+                    File.WriteAllText(Path.ChangeExtension(file, ".trace.js"), text);
                 }
             }
             catch (System.Exception e)
