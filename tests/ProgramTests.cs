@@ -5,9 +5,14 @@ using Xunit;
 
 namespace JSTrace.Tests
 {
-    public class ProgramTests
+    public class ProgramTests : IDisposable
     {
         private readonly string dir = Directory.CreateTempSubdirectory().FullName;
+
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+        }
 
         // Starts the program as a user's start would, and returns what it printed.
         private static string Start(string file)
