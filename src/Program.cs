@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 
 namespace JSTrace
 {
@@ -20,8 +21,9 @@ namespace JSTrace
                     while (sr.Peek() >= 0)
                     {
                         string line = sr.ReadLine();
-                        // Only lines whose trimmed text starts with "function" get a log line.
-                        if (line.Trim().StartsWith("function"))
+                        // Only lines whose trimmed text starts with the word "function" get a log line,
+                        // not those starting with a name such as "functions".
+                        if (Regex.IsMatch(line, @"^\s*function(?![\w$])"))
                         {
                             // The marker is checked on the raw line because the next step removes
                             // it from the logged text.

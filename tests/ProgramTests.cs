@@ -44,7 +44,8 @@ namespace JSTrace.Tests
                 "function add(a, b) {",
                 "  function now() {",
                 "function log(msg) /*ignore parms*/ {",
-                "var f = function (x) {"));
+                "var f = function (x) {",
+                "functions = 3;"));
 
             Assert.Equal("", Start(file));
 
@@ -55,7 +56,8 @@ namespace JSTrace.Tests
                 "    console.log('now() ');",
                 "function log(msg) /*ignore parms*/ {",
                 "    console.log('log(msg)  ');",
-                "var f = function (x) {"), File.ReadAllText(Path.Combine(dir, "app.trace.js")));
+                "var f = function (x) {",
+                "functions = 3;"), File.ReadAllText(Path.Combine(dir, "app.trace.js")));
         }
 
         [Fact]
