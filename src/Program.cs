@@ -28,8 +28,17 @@ namespace JSTrace
                             // The marker is checked on the raw line because the next step removes
                             // it from the logged text.
                             bool ignore = line.Contains("/*ignore parms*/");
+                            // The log line goes inside the body: read on to the opening brace when it
+                            // stands on a later line, and keep any body text after it for below the log.
+                            while (!line.Contains("{") && sr.Peek() >= 0)
+                            {
+                                line += Environment.NewLine + sr.ReadLine();
+                            }
+                            string body = line.Contains("{") ? line.Substring(line.IndexOf("{") + 1) : "";
+                            line = line.Substring(0, line.Length - body.Length);
                             text += line + Environment.NewLine;
                             string method = line.Trim().Replace("function ", "").Replace("{", "").Replace("/*ignore parms*/", "");
+                            method = method.Replace(Environment.NewLine, " ");
                             string methodName = method.Substring(0, method.IndexOf("("));
                             // With "function add(a, b) {", method is "add(a, b) ", methodName is
                             // "add", and parmsAll is "a, b ": only the leading name is cut off.
@@ -57,6 +66,10 @@ namespace JSTrace
                             // Strips the separator after the last argument, so "add(a, b)" ends as
                             // " + a +  ' - ' + b );" rather than with a dangling dash.
                             text += finalTextReturn.Replace("+  ' - ')", ")") + Environment.NewLine;
+                            if (!body.Trim().Equals(""))
+                            {
+                                text += body + Environment.NewLine;
+                            }
                         }
                         else
                         {

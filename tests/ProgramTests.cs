@@ -45,7 +45,10 @@ namespace JSTrace.Tests
                 "  function now() {",
                 "function log(msg) /*ignore parms*/ {",
                 "var f = function (x) {",
-                "functions = 3;"));
+                "functions = 3;",
+                "function one(a) { return a; }",
+                "function two(b)",
+                "{"));
 
             Assert.Equal("", Start(file));
 
@@ -57,7 +60,13 @@ namespace JSTrace.Tests
                 "function log(msg) /*ignore parms*/ {",
                 "    console.log('log(msg)  ');",
                 "var f = function (x) {",
-                "functions = 3;"), File.ReadAllText(Path.Combine(dir, "app.trace.js")));
+                "functions = 3;",
+                "function one(a) {",
+                "    console.log('one(a) ' + a );",
+                " return a; }",
+                "function two(b)",
+                "{",
+                "    console.log('two(b) ' + b );"), File.ReadAllText(Path.Combine(dir, "app.trace.js")));
         }
 
         [Fact]
