@@ -8,6 +8,11 @@ namespace JSTrace
     {
         static void Main(string[] args)
         {
+            if (args.Length == 0)
+            {
+                Console.WriteLine("Usage: JSTrace FILE.js");
+                return;
+            }
             Run(args[0]);
         }
 
